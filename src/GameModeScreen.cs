@@ -115,10 +115,10 @@ namespace Dancing
 
         public override void Draw(GameTime gameTime)
         {
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // The alpha follows the transition, so the popup fades in and out.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
 
             // Slides everything sideways during a transition. For example, with zoom 1 and
             // TransitionPosition 0.5, the offset is 1000 px to the right; when fully on screen, it

@@ -518,14 +518,14 @@ namespace Dancing
 
         public override void Draw(GameTime gameTime)
         {
-            Color menuColor = new Color(255, 255, 255, TransitionAlpha);
-            Color textColor = new Color(0, 0, 0, TransitionAlpha);
+            Color menuColor = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
+            Color textColor = new Color((byte)0, (byte)0, (byte)0, TransitionAlpha);
             base.Draw(gameTime);
             foreach (PlayerCharacter character in Players)
             {
                 character.Draw(ScreenManager.SpriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds, gameStarted, Players[4].finished, TransitionPosition);
             }
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (gameOver)
             {
                 Vector2 vec2 = new Vector2(RandomMath.RandomBetween(0, SaveLoadComponent.screenResolution.X), RandomMath.RandomBetween(0, SaveLoadComponent.screenResolution.Y));
@@ -603,7 +603,7 @@ namespace Dancing
             // The Start label is dimmed to alpha 150, scaled by the transition, and drawn fully
             // white only when Start would be accepted. Unlike the input check, this one ignores
             // countingDown.
-            Color startTextColor = new Color(255, 255, 255, (byte)(150 * (1 - TransitionPosition)));
+            Color startTextColor = new Color((byte)255, (byte)255, (byte)255, (byte)(150 * (1 - TransitionPosition)));
 
             if (!gameStarted)
             {

@@ -134,7 +134,7 @@ namespace Dancing
             HS_markPos = content.Load<Texture2D>("Textures/HS_markPos");
             HS_markPosGlobal = content.Load<Texture2D>("Textures/HS_markPosGlobal");
 
-            LeftThumbHorTexture = content.Load<Texture2D>("Textures/Menu/LeftThumbHor");
+            LeftThumbHorTexture = content.Load<Texture2D>("Textures/Menu/leftThumbHor");
 
             base.LoadContent();
         }
@@ -193,10 +193,10 @@ namespace Dancing
             // to 0 as the screen transitions off.
             ScreenManager.FadeBackBufferToBlack((int)((1.0f - TransitionPosition) * 150));
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
-            Color colorShadow = new Color(0, 0, 0, TransitionAlpha);
+            Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
+            Color colorShadow = new Color((byte)0, (byte)0, (byte)0, TransitionAlpha);
 
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             //Draw backplate
             Vector2 backplatePosition = new Vector2((SaveLoadComponent.screenResolution.X - HS_backPlate.Width * SaveLoadComponent.zoomLevel) / 2, (SaveLoadComponent.screenResolution.Y - HS_backPlate.Height * SaveLoadComponent.zoomLevel) / 2);
@@ -235,7 +235,7 @@ namespace Dancing
                     {
                         // The mark's alpha goes from 200 when fully shown to 0 when transitioned
                         // off.
-                        ScreenManager.SpriteBatch.Draw(HS_markPos, localPosition + new Vector2(0, 10 * SaveLoadComponent.zoomLevel), null, new Color(255, 255, 255, (byte)(200 * (1 - TransitionPosition))), 0f, Vector2.Zero, SaveLoadComponent.zoomLevel * (1 - TransitionPosition), SpriteEffects.None, 0f);
+                        ScreenManager.SpriteBatch.Draw(HS_markPos, localPosition + new Vector2(0, 10 * SaveLoadComponent.zoomLevel), null, new Color((byte)255, (byte)255, (byte)255, (byte)(200 * (1 - TransitionPosition))), 0f, Vector2.Zero, SaveLoadComponent.zoomLevel * (1 - TransitionPosition), SpriteEffects.None, 0f);
                     }
                 }
 
@@ -282,7 +282,7 @@ namespace Dancing
 
                     if (highLighted)
                     {
-                        ScreenManager.SpriteBatch.Draw(HS_markPosGlobal, localPosition + new Vector2(0, 10 * SaveLoadComponent.zoomLevel), null, new Color(255, 255, 255, (byte)(200 * (1 - TransitionPosition))), 0f, Vector2.Zero, SaveLoadComponent.zoomLevel * (1 - TransitionPosition), SpriteEffects.None, 0f);
+                        ScreenManager.SpriteBatch.Draw(HS_markPosGlobal, localPosition + new Vector2(0, 10 * SaveLoadComponent.zoomLevel), null, new Color((byte)255, (byte)255, (byte)255, (byte)(200 * (1 - TransitionPosition))), 0f, Vector2.Zero, SaveLoadComponent.zoomLevel * (1 - TransitionPosition), SpriteEffects.None, 0f);
                     }
                 }
 

@@ -271,7 +271,7 @@ namespace Dancing
             // px right of centre and ends centred, for example pos 0.5 leaves about 1070 px.
             float pos = (float)Math.Pow(melrirexIntroTime, 0.9f);
             Vector2 bobbyLogoPosition = new Vector2((SaveLoadComponent.screenResolution.X - bobbyLogoTexture.Width * SaveLoadComponent.zoomLevel) * 0.5f + 2000f * (1 - pos), (SaveLoadComponent.screenResolution.Y - (bobbyLogoTexture.Height + 50) * SaveLoadComponent.zoomLevel) * 0.5f);
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             ScreenManager.SpriteBatch.Draw(creditsBackTexture, new Vector2((200) * SaveLoadComponent.zoomLevel, 841 * SaveLoadComponent.zoomLevel), null, new Color((byte)255, (byte)255, (byte)255, (byte)(melrirexAlphaTime * 255f)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
             ScreenManager.SpriteBatch.Draw(bobbyLogoTexture, bobbyLogoPosition, null, new Color((byte)255, (byte)255, (byte)255, (byte)(melrirexAlphaTime * 255f)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);

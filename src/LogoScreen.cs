@@ -308,17 +308,17 @@ namespace Dancing
                 shakePos = shake(shakePos, 0.3f, 0f, 10f);
             }
 
-            ScreenManager.SpriteBatch.Begin();
+            ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             Vector2 position = Vector2.Zero;
 
             // The top copy ends just above the seam and starts 800 px higher. The flipped copy
             // below starts 800 px lower, and the two meet when logoZoom reaches 1.
             position = new Vector2((ScreenManager.GraphicsDevice.Viewport.Width - minetixLogoTexture.Width * SaveLoadComponent.zoomLevel) / 2, (int)shakePos + ScreenManager.GraphicsDevice.Viewport.Height / 2 - (minetixLogoTexture.Height - 40) * SaveLoadComponent.zoomLevel - (1f - logoZoom) * 800);
-            ScreenManager.SpriteBatch.Draw(minetixLogoTexture, position, null, new Color(255, 255, 255, (byte)(minetixLogoAlphaTime * 255)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
+            ScreenManager.SpriteBatch.Draw(minetixLogoTexture, position, null, new Color((byte)255, (byte)255, (byte)255, (byte)(minetixLogoAlphaTime * 255)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
 
             position = new Vector2((ScreenManager.GraphicsDevice.Viewport.Width - minetixLogoTexture.Width * SaveLoadComponent.zoomLevel) / 2, (int)shakePos + ScreenManager.GraphicsDevice.Viewport.Height / 2 + 40 * SaveLoadComponent.zoomLevel + (1f - logoZoom) * 800);
-            ScreenManager.SpriteBatch.Draw(minetixLogoTexture, position, null, new Color(255, 255, 255, (byte)(minetixLogoAlphaTime * 255)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.FlipVertically, 0f);
+            ScreenManager.SpriteBatch.Draw(minetixLogoTexture, position, null, new Color((byte)255, (byte)255, (byte)255, (byte)(minetixLogoAlphaTime * 255)), 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.FlipVertically, 0f);
 
             ScreenManager.SpriteBatch.Draw(blackFadeTexture, new Rectangle(0, (int)shakePos, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height), new Color((byte)255, (byte)255, (byte)255, (byte)(Math.Max(Math.Min(minetixAlphaTime, 1f), 0f) * 255)));
             // The white overlay is 20% of the overlay strength, at most 51 of 255.

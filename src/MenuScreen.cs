@@ -182,7 +182,7 @@ namespace Dancing
             }
             
             // Draw each menu entry in turn.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             for (int i = 0; i < menuEntries.Count; i++)
             {

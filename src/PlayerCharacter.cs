@@ -386,9 +386,9 @@ namespace Dancing
                                 AudioManager.PlayCue(SoundType.SFX, "aaa");
                                 changeFace(Face.sad);
 
-                                // Regular mode takes one life per miss. Any other mode ends the
+                                // Lives mode takes one life per miss. Any other mode ends the
                                 // player on the first miss.
-                                if (SaveLoadComponent.gameMode == GameMode.Regular)
+                                if (SaveLoadComponent.gameMode == GameMode.Lives)
                                 {
                                     lifes--;
                                 }
@@ -575,7 +575,7 @@ namespace Dancing
             // Alpha fades from 255 at transitionPosition 0 to 0 at 1.
             byte tempByte = (byte)(255*(1-transitionPosition));
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             if (hasSelectedColor == true)
             {
@@ -651,7 +651,7 @@ namespace Dancing
                 
                 //THEN DRAW FACE
                 spriteBatch.Draw(faceTexture[(int)faceToUse], tempPosition-tempJumpOffset, 
-                    new Rectangle?(getFaceRectangle(faceToUse, faceTileWidth)), new Color(255, 255, 255, tempColor.A), getAnimationValue(Action.tilt), tempCenter, 
+                    new Rectangle?(getFaceRectangle(faceToUse, faceTileWidth)), new Color((byte)255, (byte)255, (byte)255, tempColor.A), getAnimationValue(Action.tilt), tempCenter, 
                     tempScale, SpriteEffects.None, 0.0f);
 
                 if (Eye >= 0)
@@ -659,19 +659,19 @@ namespace Dancing
                     // Decoration indices are -1 when not earned, and otherwise 0 to 3 into the
                     // four-entry lists.
                     spriteBatch.Draw(EyeTextures[Eye], tempPosition - tempJumpOffset,
-                        null, new Color(255, 255, 255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(EyeTextures[Eye].Width * 0.5f + tempEyeMod.X, EyeTextures[Eye].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
+                        null, new Color((byte)255, (byte)255, (byte)255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(EyeTextures[Eye].Width * 0.5f + tempEyeMod.X, EyeTextures[Eye].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
                 }
 
                 if (Head >= 0)
                 {
                     spriteBatch.Draw(HeadTextures[Head], tempPosition - tempJumpOffset,
-                        null, new Color(255, 255, 255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(HeadTextures[Head].Width * 0.5f + tempEyeMod.X, HeadTextures[Head].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
+                        null, new Color((byte)255, (byte)255, (byte)255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(HeadTextures[Head].Width * 0.5f + tempEyeMod.X, HeadTextures[Head].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
                 }
 
                 if (Mun >= 0)
                 {
                     spriteBatch.Draw(MunTextures[Mun], tempPosition - tempJumpOffset,
-                        null, new Color(255, 255, 255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(MunTextures[Mun].Width * 0.5f + tempEyeMod.X, MunTextures[Mun].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
+                        null, new Color((byte)255, (byte)255, (byte)255, tempColor.A), getAnimationValue(Action.tilt), new Vector2(MunTextures[Mun].Width * 0.5f + tempEyeMod.X, MunTextures[Mun].Height * 0.5f + tempEyeMod.Y), tempScale, SpriteEffects.None, 0.0f);
                 }
 
                 // Height in pixels of the reflected part of the body and face.
@@ -682,7 +682,7 @@ namespace Dancing
                     new Rectangle(0, faceTexture[(int)faceToUse].Height - tempHeight2, bodyBaseTexture.Width, tempHeight2), tempColor, -getAnimationValue(Action.tilt), shadowCenter, tempScale, SpriteEffects.FlipVertically, 0.0f);
 
                 spriteBatch.Draw(faceTexture[(int)faceToUse], tempShadowPosition + tempJumpOffset,
-                    new Rectangle?(getFaceRectangle(faceToUse, tempHeight2)), new Color(255, 255, 255, tempColor.A), -getAnimationValue(Action.tilt), shadowCenter,
+                    new Rectangle?(getFaceRectangle(faceToUse, tempHeight2)), new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), shadowCenter,
                     tempScale, SpriteEffects.FlipVertically, 0.0f);
 
                 // Reflection pass: each layer is drawn flipped vertically below the body with the
@@ -694,7 +694,7 @@ namespace Dancing
                     // extra height, so the slice ends at the same line as the body's slice.
                     spriteBatch.Draw(EyeTextures[Eye], new Vector2(tempShadowPosition.X, tempShadowPosition.Y+tempJumpOffset.Y),
                         new Rectangle(0, EyeTextures[Eye].Height - (int)(tempHeight2 + ((EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)), EyeTextures[Eye].Width, (int)(tempHeight2 + (EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)),
-                        new Color(255, 255, 255, tempColor.A), -getAnimationValue(Action.tilt), 
+                        new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(EyeTextures[Eye].Width * 0.5f +tempHeadMod.X, EyeTextures[Eye].Height * 0.5f +tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
 
@@ -702,7 +702,7 @@ namespace Dancing
                 {
                     spriteBatch.Draw(HeadTextures[Head], new Vector2(tempShadowPosition.X, tempShadowPosition.Y + tempJumpOffset.Y),
                         new Rectangle(0, HeadTextures[Head].Height - (int)(tempHeight2 + ((HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)), HeadTextures[Head].Width, (int)(tempHeight2 + (HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)),
-                        new Color(255, 255, 255, tempColor.A), -getAnimationValue(Action.tilt), 
+                        new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(HeadTextures[Head].Width * 0.5f + tempHeadMod.X, HeadTextures[Head].Height * 0.5f +tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
 
@@ -710,7 +710,7 @@ namespace Dancing
                 {
                     spriteBatch.Draw(MunTextures[Mun], new Vector2(tempShadowPosition.X, tempShadowPosition.Y + tempJumpOffset.Y),
                         new Rectangle(0, MunTextures[Mun].Height - (int)(tempHeight2 + ((MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)), MunTextures[Mun].Width, (int)(tempHeight2 + (MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)),
-                        new Color(255, 255, 255, tempColor.A), -getAnimationValue(Action.tilt), 
+                        new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(MunTextures[Mun].Width * 0.5f + tempHeadMod.X, MunTextures[Mun].Height * 0.5f + tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
 
@@ -725,12 +725,12 @@ namespace Dancing
                 {
                     // At transitionPosition 0 the idle buttons have alpha 50. After the game
                     // starts they go up to 100 and the glow becomes fully opaque.
-                    Color tempButtonColor = new Color(255, 255, 255, (byte)(maxJump*(1f-transitionPosition)));
+                    Color tempButtonColor = new Color((byte)255, (byte)255, (byte)255, (byte)(maxJump*(1f-transitionPosition)));
                     Color tempGlowColor = tempButtonColor;
 
                     if (gameStarted == true)
                     {
-                        tempButtonColor = new Color(255, 255, 255, (byte)(100f*(1f-transitionPosition)));
+                        tempButtonColor = new Color((byte)255, (byte)255, (byte)255, (byte)(100f*(1f-transitionPosition)));
                         tempGlowColor = Color.White;
                     }
                     // Button layout around the lead: A below, B right, Y above and X left, each
@@ -768,7 +768,7 @@ namespace Dancing
                     }
                 }
                 // Lifes
-                else if (SaveLoadComponent.gameMode == GameMode.Regular)
+                else if (SaveLoadComponent.gameMode == GameMode.Lives)
                 {
                     // Remaining lives are drawn as a row below the player, starting 60 units left
                     // of centre and spaced 60 apart.
@@ -780,7 +780,7 @@ namespace Dancing
                     for (int i = 0; i < lifes; i++)
                     {
                         spriteBatch.Draw(lifeTexture, lifePos, null,
-                            new Color(255, 255, 255, tempByte), 0f,
+                            new Color((byte)255, (byte)255, (byte)255, tempByte), 0f,
                             new Vector2(lifeTexture.Width * 0.5f, lifeTexture.Height * 0.5f),
                             SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
 
@@ -794,7 +794,7 @@ namespace Dancing
                 {
                     Vector2 tempButtonPosition = new Vector2(playerPosition.X - colorBox.Width * 0.5f * SaveLoadComponent.zoomLevel, playerPosition.Y - colorBox.Height * 0.5f * SaveLoadComponent.zoomLevel);
 
-                    spriteBatch.Draw(colorBox, tempButtonPosition, null, new Color(255, 255, 255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
+                    spriteBatch.Draw(colorBox, tempButtonPosition, null, new Color((byte)255, (byte)255, (byte)255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
 
                     for (int i = 0; i < Colors.Length; i++)
                     {
@@ -805,11 +805,11 @@ namespace Dancing
 
                         if (colorSelectorIndex == i)
                         {
-                            spriteBatch.Draw(colorBall_l1, tempColorPosition, null, new Color(255, 255, 255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
+                            spriteBatch.Draw(colorBall_l1, tempColorPosition, null, new Color((byte)255, (byte)255, (byte)255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
                         }
 
                         spriteBatch.Draw(colorBall_l2, tempColorPosition, null, Colors[i], 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
-                        spriteBatch.Draw(colorBall_l3, tempColorPosition, null, new Color(255, 255, 255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(colorBall_l3, tempColorPosition, null, new Color((byte)255, (byte)255, (byte)255, tempByte), 0.0f, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
                     }
                 }
                 else
@@ -824,9 +824,9 @@ namespace Dancing
                             tempString = "Sign In";
                         }
 
-                        spriteBatch.Draw(aTexture, playerPosition, null, new Color(255, 255, 255, tempByte), getAnimationValue(Action.tilt), new Vector2(aTexture.Width, aTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
+                        spriteBatch.Draw(aTexture, playerPosition, null, new Color((byte)255, (byte)255, (byte)255, tempByte), getAnimationValue(Action.tilt), new Vector2(aTexture.Width, aTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
 
-                        spriteBatch.DrawString(font, tempString, playerPosition + new Vector2(0, 70.0f * SaveLoadComponent.zoomLevel), new Color(255, 255, 255, tempByte), 0f, font.MeasureString(tempString) * 0.5f, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
+                        spriteBatch.DrawString(font, tempString, playerPosition + new Vector2(0, 70.0f * SaveLoadComponent.zoomLevel), new Color((byte)255, (byte)255, (byte)255, tempByte), 0f, font.MeasureString(tempString) * 0.5f, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0.0f);
                     }
                 }
             }

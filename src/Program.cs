@@ -64,3 +64,31 @@ namespace Dancing
         }
     }
 }
+
+namespace Dancing
+{
+    static class Program
+    {
+        /// <summary>
+        /// Runs the game; if it throws, shows the crash log until Back is pressed.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            try
+            {
+                using (DancingGame game = new DancingGame())
+                {
+                    game.Run();
+                }
+            }
+            catch (Exception e)
+            {
+                using (ExeptionManager game = new ExeptionManager(e))
+                {
+                    game.Components.Add(new GamerServicesComponent(game));
+                    game.Run();
+                }
+            }
+        }
+    }
+}

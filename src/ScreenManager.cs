@@ -240,7 +240,7 @@ namespace Dancing
         {
             // The flowers backdrop is drawn under every screen and the top strip over them, each
             // in its own Begin/End.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(flowersTexture, Vector2.Zero, null, Color.White, 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
             spriteBatch.End();
             foreach (GameScreen screen in screens)
@@ -253,7 +253,7 @@ namespace Dancing
             }
 
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The strip is anchored to the viewport bottom by its zoomed height. Example: height
             // 200 at zoom 1.5 in a 1080 viewport starts at y 780.
             spriteBatch.Draw(flowersTopTexture, new Vector2(0, GraphicsDevice.Viewport.Height - flowersTopTexture.Height * SaveLoadComponent.zoomLevel), null, Color.White, 0, Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0f);
@@ -272,7 +272,7 @@ namespace Dancing
         /// DO NOT CALL THIS METHOD IN THE SCREENS UPDATE METHOD.
         /// USE GAME SCREENS EXIT SCREEN AND ADD SCREEN INSTEAD.
         /// </summary>
-        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer)
+        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer = null)
         {
             screen.ControllingPlayer = controllingPlayer;
             screen.ScreenManager = this;
@@ -370,12 +370,12 @@ namespace Dancing
         {
             Viewport viewport = GraphicsDevice.Viewport;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // alpha is cast to byte, so callers must keep it within 0 to 255.
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color((byte)0, (byte)0, (byte)0, (byte)alpha));
 
             spriteBatch.End();
 
@@ -384,7 +384,7 @@ namespace Dancing
         }
         public void DrawRectangle(Rectangle rectangle, Color color)
         {
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(blankTexture,
                              rectangle,
                              color);
@@ -416,10 +416,10 @@ namespace Dancing
                 AddScreen(new IntroScreen(), null);
 
                 //Show Message Box
-                MessageBoxScreen screen = new MessageBoxScreen("Host Signed Out");
+                MessageBoxScreen messageBox = new MessageBoxScreen("Host Signed Out");
                 // The message box is added after IntroScreen, so it sits on top and gets input
                 // first.
-                AddScreen(screen, null);
+                AddScreen(messageBox, null);
 
                 if (SaveLoadComponent.Global != null)
                 {

@@ -53,7 +53,7 @@ namespace Dancing
             base.Draw(gameTime);
             // Fade amount runs from 150 when fully shown (position 0) down to 0 at position 1.
             base.ScreenManager.FadeBackBufferToBlack((int) ((1f - base.TransitionPosition) * 150f));
-            base.ScreenManager.SpriteBatch.Begin();
+            base.ScreenManager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The texture is centred on screen. Scale stays at full zoom for the first half of a
             // transition, then shrinks linearly: position 0.75 gives 0.75 × zoom, and position 1
             // gives 0.5 × zoom.
