@@ -349,13 +349,14 @@ namespace Dancing
         public void Update(float elapsedTime, List<Action> masterList)
         {
             // Vibration is set every frame, full strength while the timer is positive and off
-            // otherwise, so the pad always stops once the time runs out.
+            // otherwise, so the pad always stops once the time runs out. The lead shares player
+            // One's index, so it leaves the pad alone.
             if (vibrate > 0f)
             {
                 GamePad.SetVibration(playerIndex, 1f, 1f);
                 vibrate -= elapsedTime;
             }
-            else
+            else if (!isBobby)
             {
                 GamePad.SetVibration(playerIndex, 0f, 0f);
             }

@@ -32,6 +32,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         [DllImport(Sdl)] static extern int SDL_JoystickInstanceID(IntPtr joystick);
         [DllImport(Sdl)] static extern int SDL_NumJoysticks();
         [DllImport(Sdl)] static extern int SDL_JoystickGetDeviceInstanceID(int deviceIndex);
+        [DllImport(Sdl)] static extern bool SDL_JoystickIsVirtual(int deviceIndex);
         [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
         [DllImport(Sdl)] static extern void SDL_JoystickUpdate();
 
@@ -62,11 +63,15 @@ namespace Microsoft.Xna.Framework.GamerServices
         static readonly IntPtr name = Marshal.StringToHGlobalAnsi("Virtual Controller");
 
         /// <summary>
-        /// Attaches both controllers to the SDL of the game being started (SDL forgets them when a
-        /// game ends).
+        /// Attaches both controllers afresh to the SDL of the game being started.
         /// </summary>
         public static void Attach()
         {
+            for (int device = SDL_NumJoysticks() - 1; device >= 0; device--)
+            {
+                if (SDL_JoystickIsVirtual(device))
+                    SDL_JoystickDetachVirtual(device);
+            }
             for (int i = 0; i < joysticks.Length; i++)
             {
                 joysticks[i] = IntPtr.Zero;

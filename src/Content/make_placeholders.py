@@ -23,7 +23,7 @@ TEXTURES = {
     "Textures/bobbyLogo": (600, 300, LIGHT),
     "Textures/creditsBack": (900, 120, DARK),
     "Textures/flowers": (1920, 1080, (90, 140, 190, 255)),
-    "Textures/flowers_top": (1920, 120, (70, 150, 80, 255)),
+    "Textures/flowers_top": (1920, 60, (70, 150, 80, 255)),
     "Textures/HS_backPlate": (1700, 900, LIGHT),
     "Textures/HS_markPos": (700, 55, (255, 220, 80, 255)),
     "Textures/HS_markPosGlobal": (700, 55, (255, 220, 80, 255)),
