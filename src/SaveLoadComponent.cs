@@ -222,7 +222,8 @@ namespace Dancing
             scores.Sort();
             for (int i = 0; i < scores.Count && i < count; i++)
             {
-                scores[i].ListPositionString = local ? (i + 1).ToString() : "";
+                if (local)
+                    scores[i].ListPositionString = (i + 1).ToString();
                 scores[i].GlobalListPositionString = (global.IndexOf(scores[i]) + 1).ToString();
                 list.Add(scores[i]);
             }

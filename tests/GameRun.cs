@@ -8,6 +8,7 @@ using Dancing;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -42,8 +43,10 @@ namespace Dancing.Tests
         {
             typeof(SignedInGamer).GetField("signedOut", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Array.Clear(Gamer.SignedInGamers.gamers_(), 0, 4);
+            ((IList)typeof(NetworkSession).GetField("open", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Guide.SimulateTrialMode = trial;
             SaveLoadComponent.hostPlayer = null;
+            SaveLoadComponent.gameMode = GameMode.Lives;
             Storage = StorageDevice.Root = Path.Combine(Path.GetTempPath(), "dancing-tests", Guid.NewGuid().ToString());
         }
 
@@ -166,6 +169,11 @@ namespace Dancing.Tests
             yield return Until(() => Top<IntroScreen>(game) != null);
             yield return Press(Buttons.A);
             yield return Press(Buttons.A);
+            if (SaveLoadComponent.newUser && !Guide.IsTrialMode)
+            {
+                yield return Until(() => Guide.IsVisible);
+                yield return Press(Buttons.B);
+            }
             yield return Shown<MainMenuScreen>(game);
         }
 
