@@ -49,7 +49,7 @@ namespace Dancing
             this.GraphicsDevice.Clear(Color.Black);
 
             var textScaling = 1f;
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.DrawString(font, "**** CRASH LOG ****", new Vector2(100, 100), Color.White, 0, Vector2.Zero, textScaling, SpriteEffects.None, 0);
             spriteBatch.DrawString(font, "Press Back to Exit", new Vector2(100, 120), Color.White, 0, Vector2.Zero, textScaling, SpriteEffects.None, 0);
             // These accented letters are swapped for plain ones so the sprite font can draw the
@@ -70,25 +70,27 @@ namespace Dancing
     static class Program
     {
         /// <summary>
-        /// Runs the game; if it throws, shows the crash log until Back is pressed.
+        /// Runs the game; if it throws, shows the crash log until Back is pressed. The game that
+        /// threw is not disposed: that would quit SDL under the crash log's window.
         /// </summary>
         static void Main(string[] args)
         {
+            DancingGame game;
             try
             {
-                using (DancingGame game = new DancingGame())
-                {
-                    game.Run();
-                }
+                game = new DancingGame();
+                game.Run();
             }
             catch (Exception e)
             {
-                using (ExeptionManager game = new ExeptionManager(e))
+                using (ExeptionManager crashLog = new ExeptionManager(e))
                 {
-                    game.Components.Add(new GamerServicesComponent(game));
-                    game.Run();
+                    crashLog.Components.Add(new GamerServicesComponent(crashLog));
+                    crashLog.Run();
                 }
+                return;
             }
+            game.Dispose();
         }
     }
 }
