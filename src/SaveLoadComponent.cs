@@ -63,6 +63,10 @@ namespace Dancing
         NetworkSession networkSession;
         readonly PacketWriter packetWriter = new PacketWriter();
         readonly PacketReader packetReader = new PacketReader();
+        /// <summary>
+        /// IntroScreen loads on the Guide's thread while Update runs on the game's.
+        /// </summary>
+        readonly object scoresLock = new object();
 
         #endregion
 
@@ -106,7 +110,14 @@ namespace Dancing
         /// </summary>
         public void LoadSettings(bool transfer, StorageContainer container)
         {
-            string fileName = Path.Combine(container.Path, transfer ? previousSaveFileName : saveFileName);
+            lock (scoresLock)
+            {
+                LoadFile(transfer, Path.Combine(container.Path, transfer ? previousSaveFileName : saveFileName));
+            }
+        }
+
+        void LoadFile(bool transfer, string fileName)
+        {
             if (!transfer)
             {
                 localScores.Clear();
@@ -239,16 +250,19 @@ namespace Dancing
         /// </summary>
         public override void Update(GameTime gameTime)
         {
-            if (pendingScores.Count > 0)
+            lock (scoresLock)
             {
-                foreach (Highscore score in pendingScores)
-                    AddScore(score);
-                pendingScores.Clear();
-                saveRequested = true;
+                if (pendingScores.Count > 0)
+                {
+                    foreach (Highscore score in pendingScores)
+                        AddScore(score);
+                    pendingScores.Clear();
+                    saveRequested = true;
+                }
+                if (saveRequested)
+                    Save();
+                UpdateSession();
             }
-            if (saveRequested)
-                Save();
-            UpdateSession();
             base.Update(gameTime);
         }
 

@@ -15,16 +15,6 @@ namespace Dancing.Tests
     /// </summary>
     public class GameOverTests
     {
-        static GamePlayScreen Screen(Game game)
-        {
-            return Top<GamePlayScreen>(game);
-        }
-
-        static PlayerCharacter Dancer(Game game, int index)
-        {
-            return Field<PlayerCharacter[]>(Screen(game), "Players")[index];
-        }
-
         static int Entries(MenuScreen menu)
         {
             return Field<List<MenuEntry>>(menu, "menuEntries").Count;

@@ -194,6 +194,19 @@ namespace Dancing.Tests
             yield return Press(Buttons.A);
         }
 
+        public static GamePlayScreen Screen(Game game)
+        {
+            return Top<GamePlayScreen>(game);
+        }
+
+        /// <summary>
+        /// A dancer of the game being played: 0 to 3 the players, 4 the lead.
+        /// </summary>
+        public static PlayerCharacter Dancer(Game game, int index)
+        {
+            return Field<PlayerCharacter[]>(Screen(game), "Players")[index];
+        }
+
         public static T Field<T>(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)

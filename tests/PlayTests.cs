@@ -20,16 +20,6 @@ namespace Dancing.Tests
             { Action.spin, Buttons.A }, { Action.tiltRight, Buttons.B }, { Action.tiltLeft, Buttons.X }, { Action.jump, Buttons.Y }
         };
 
-        static GamePlayScreen Screen(Game game)
-        {
-            return Top<GamePlayScreen>(game);
-        }
-
-        static PlayerCharacter Dancer(Game game, int index)
-        {
-            return Field<PlayerCharacter[]>(Screen(game), "Players")[index];
-        }
-
         static IEnumerable StartDancing(Game game)
         {
             yield return Press(Buttons.Start);
