@@ -59,6 +59,10 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         static readonly IntPtr[] joysticks = new IntPtr[2];
         static readonly HashSet<Buttons>[] held = { new HashSet<Buttons>(), new HashSet<Buttons>() };
+        /// <summary>
+        /// Buttons held while the Guide was shown: the game sees them once they are let go.
+        /// </summary>
+        static readonly HashSet<Buttons>[] guideButtons = { new HashSet<Buttons>(), new HashSet<Buttons>() };
         static readonly Vector2[] vibration = new Vector2[2];
         static readonly IntPtr name = Marshal.StringToHGlobalAnsi("Virtual Controller");
 
@@ -141,20 +145,33 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Sets every button from the keyboard and the tests' presses, so the game reads them this
-        /// same frame.
+        /// Whether the player holds the button, on the keyboard or in a test.
+        /// </summary>
+        internal static bool IsDown(int player, Buttons button)
+        {
+            int b = Array.IndexOf(sdlButtons, button);
+            return player < joysticks.Length && joysticks[player] != IntPtr.Zero &&
+                   (held[player].Contains(button) || (keys[player][b] != Keys.None && Keyboard.GetState().IsKeyDown(keys[player][b])));
+        }
+
+        /// <summary>
+        /// Sets every button, so the game reads them this same frame; the Guide takes the buttons
+        /// pressed while it is shown, and the game sees none of them.
         /// </summary>
         public static void Update()
         {
-            KeyboardState keyboard = Keyboard.GetState();
             for (int i = 0; i < joysticks.Length; i++)
             {
                 if (joysticks[i] == IntPtr.Zero)
                     continue;
                 for (int b = 0; b < sdlButtons.Length; b++)
                 {
-                    bool down = held[i].Contains(sdlButtons[b]) || (keys[i][b] != Keys.None && keyboard.IsKeyDown(keys[i][b]));
-                    SDL_JoystickSetVirtualButton(joysticks[i], b, (byte)(down ? 1 : 0));
+                    bool down = IsDown(i, sdlButtons[b]);
+                    if (down && Guide.IsVisible)
+                        guideButtons[i].Add(sdlButtons[b]);
+                    else if (!down)
+                        guideButtons[i].Remove(sdlButtons[b]);
+                    SDL_JoystickSetVirtualButton(joysticks[i], b, (byte)(down && !guideButtons[i].Contains(sdlButtons[b]) ? 1 : 0));
                 }
             }
             SDL_JoystickUpdate();

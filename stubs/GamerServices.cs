@@ -130,7 +130,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         static GuideResult messageBox;
-        static GamePadState[] lastStates = new GamePadState[4];
+        static bool[] lastA = new bool[4], lastB = new bool[4];
 
         /// <summary>
         /// The marketplace here answers unpaid, so the game stays a trial; only a test sets this.
@@ -224,19 +224,16 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             for (int i = 0; i < 4; i++)
             {
-                GamePadState state = GamePad.GetState((PlayerIndex)i);
+                bool a = Controllers.IsDown(i, Buttons.A), b = Controllers.IsDown(i, Buttons.B);
                 GuideResult box = messageBox;
-                if (box != null && (box.Player == null || box.Player == (PlayerIndex)i))
+                if (box != null && (box.Player == null || box.Player == (PlayerIndex)i) && ((a && !lastA[i]) || (b && !lastB[i])))
                 {
-                    bool a = state.IsButtonDown(Buttons.A) && lastStates[i].IsButtonUp(Buttons.A);
-                    if (a || (state.IsButtonDown(Buttons.B) && lastStates[i].IsButtonUp(Buttons.B)))
-                    {
-                        box.Value = a ? (int?)box.FocusButton : null;
-                        messageBox = null;
-                        Complete(box);
-                    }
+                    box.Value = a && !lastA[i] ? (int?)box.FocusButton : null;
+                    messageBox = null;
+                    Complete(box);
                 }
-                lastStates[i] = state;
+                lastA[i] = a;
+                lastB[i] = b;
             }
         }
     }

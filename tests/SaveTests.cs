@@ -92,6 +92,7 @@ namespace Dancing.Tests
             Assert.True(Guide.IsVisible);
             yield return Press(Buttons.A);
             Assert.False(Guide.IsVisible);
+            Assert.Null(Top<GameModeScreen>(game));
         }
 
         [Fact]
