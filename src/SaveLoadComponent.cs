@@ -211,7 +211,8 @@ namespace Dancing
         /// </summary>
         bool AddScore(Highscore score)
         {
-            if (globalScores.Exists(other => other.Encode() == score.Encode()))
+            string line = score.Encode();
+            if (globalScores.Exists(other => other.Encode() == line))
                 return false;
             if (score.IsLocal)
                 localScores.Add(score);
@@ -229,8 +230,12 @@ namespace Dancing
             global.Sort();
             HighScoreList list = new HighScoreList();
             list.Name = local ? "Local" : "Global";
-            List<Highscore> scores = local ? localScores.FindAll(score => score.GameMode == (int)mode) : global;
-            scores.Sort();
+            List<Highscore> scores = global;
+            if (local)
+            {
+                scores = localScores.FindAll(score => score.GameMode == (int)mode);
+                scores.Sort();
+            }
             for (int i = 0; i < scores.Count && i < count; i++)
             {
                 if (local)

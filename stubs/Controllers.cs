@@ -147,11 +147,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// <summary>
         /// Whether the player holds the button, on the keyboard or in a test.
         /// </summary>
-        internal static bool IsDown(int player, Buttons button)
+        internal static bool IsDown(int player, Buttons button, KeyboardState keyboard)
         {
             int b = Array.IndexOf(sdlButtons, button);
             return player < joysticks.Length && joysticks[player] != IntPtr.Zero &&
-                   (held[player].Contains(button) || (keys[player][b] != Keys.None && Keyboard.GetState().IsKeyDown(keys[player][b])));
+                   (held[player].Contains(button) || (keys[player][b] != Keys.None && keyboard.IsKeyDown(keys[player][b])));
         }
 
         /// <summary>
@@ -160,13 +160,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         public static void Update()
         {
+            KeyboardState keyboard = Keyboard.GetState();
             for (int i = 0; i < joysticks.Length; i++)
             {
                 if (joysticks[i] == IntPtr.Zero)
                     continue;
                 for (int b = 0; b < sdlButtons.Length; b++)
                 {
-                    bool down = IsDown(i, sdlButtons[b]);
+                    bool down = IsDown(i, sdlButtons[b], keyboard);
                     if (down && Guide.IsVisible)
                         guideButtons[i].Add(sdlButtons[b]);
                     else if (!down)

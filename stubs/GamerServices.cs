@@ -222,9 +222,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         internal static void Update()
         {
+            KeyboardState keyboard = Keyboard.GetState();
             for (int i = 0; i < 4; i++)
             {
-                bool a = Controllers.IsDown(i, Buttons.A), b = Controllers.IsDown(i, Buttons.B);
+                bool a = Controllers.IsDown(i, Buttons.A, keyboard), b = Controllers.IsDown(i, Buttons.B, keyboard);
                 GuideResult box = messageBox;
                 if (box != null && (box.Player == null || box.Player == (PlayerIndex)i) && ((a && !lastA[i]) || (b && !lastB[i])))
                 {

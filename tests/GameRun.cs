@@ -42,7 +42,7 @@ namespace Dancing.Tests
         public static void NewConsole(bool trial = true)
         {
             typeof(SignedInGamer).GetField("signedOut", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Array.Clear(Gamer.SignedInGamers.gamers_(), 0, 4);
+            Array.Clear(Gamer.SignedInGamers.Gamers(), 0, 4);
             ((IList)typeof(NetworkSession).GetField("open", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Guide.SimulateTrialMode = trial;
             SaveLoadComponent.hostPlayer = null;
@@ -223,7 +223,7 @@ namespace Dancing.Tests
 
     static class GamerCollectionAccess
     {
-        public static SignedInGamer[] gamers_(this SignedInGamerCollection collection)
+        public static SignedInGamer[] Gamers(this SignedInGamerCollection collection)
         {
             return (SignedInGamer[])typeof(SignedInGamerCollection).GetField("gamers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(collection);
         }
