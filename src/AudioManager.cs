@@ -21,12 +21,13 @@ namespace Dancing
 
         /// <summary>
         /// Without audio hardware the engine stays null. GetCue and PlayCue then do nothing and
-        /// return null.
+        /// return null. The sound system is started first, as it is what finds the hardware missing.
         /// </summary>
         private AudioManager(Game game, string settingsFile) : base(game)
         {
             try
             {
+                SoundEffect.Initialize();
                 this.audioEngine = new AudioEngine(settingsFile);
             }
             catch (NoAudioHardwareException)
@@ -148,10 +149,15 @@ namespace Dancing
 
         /// <summary>
         /// Bank files are named after the enum member, as Content/Audio/&lt;name&gt;.xsb and .xwb.
-        /// Registering an already registered type keeps the existing banks.
+        /// Registering an already registered type keeps the existing banks. Without an engine
+        /// nothing is registered.
         /// </summary>
         public static void RegisterAudioBank(SoundType soundType)
         {
+            if (audioManager.audioEngine == null)
+            {
+                return;
+            }
             if (!audioManager.soundBanks.ContainsKey((int) soundType))
             {
                 audioManager.soundBanks.Add((int) soundType, new SoundBank(audioManager.audioEngine, "Content/Audio/" + soundType.ToString() + ".xsb"));
@@ -179,16 +185,18 @@ namespace Dancing
         }
 
         /// <summary>
-        /// Banks are removed from the lookup without being disposed here.
+        /// Banks are disposed and removed from the lookup.
         /// </summary>
         public static void UnregisterAudioBank(SoundType soundType)
         {
             if (audioManager.soundBanks.ContainsKey((int) soundType))
             {
+                audioManager.soundBanks[(int) soundType].Dispose();
                 audioManager.soundBanks.Remove((int) soundType);
             }
             if (audioManager.waveBanks.ContainsKey((int) soundType))
             {
+                audioManager.waveBanks[(int) soundType].Dispose();
                 audioManager.waveBanks.Remove((int) soundType);
             }
         }

@@ -57,14 +57,14 @@ namespace Dancing
             masterList = new List<Action>();
             gameStarted = false;
             currentLevel = 0;
-            // Subscribed once per screen instance. Sign-outs during play are handled by
-            // signedOutEvent below.
+            // Subscribed once per screen instance, until UnloadContent. Sign-outs during play are
+            // handled by signedOutEvent below.
             SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(signedOutEvent);
             musicCue = AudioManager.GetCue(SoundType.Music, "Sqong_2");
             // Play followed straight away by Pause creates the music paused at its start. The
-            // countdown resumes it, and game over pauses it again.
-            musicCue.Play();
-            musicCue.Pause();
+            // countdown resumes it, and game over pauses it again. Without audio there is no cue.
+            musicCue?.Play();
+            musicCue?.Pause();
             TransitionOnTime = TimeSpan.FromSeconds(1);
             TransitionOffTime = TimeSpan.FromSeconds(1);
         }
@@ -86,7 +86,8 @@ namespace Dancing
         public override void UnloadContent()
         {
             PlayerCharacter.UnloadContent();
-            musicCue.Stop(AudioStopOptions.Immediate);
+            musicCue?.Stop(AudioStopOptions.Immediate);
+            SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(signedOutEvent);
             messDanceTexture = null;
             messEmptyTexture = null;
             base.UnloadContent();
@@ -117,8 +118,8 @@ namespace Dancing
             base.HandleInput(input);
             if (!gameStarted)
             {
-                // In the lobby, any face button on a connected pad that has no signed-in profile
-                // opens the sign-in guide for up to four profiles.
+                // In the lobby, a new press of any face button on a connected pad that has no
+                // signed-in profile opens the sign-in guide for up to four profiles.
                 for (int i = 0; i < input.CurrentGamePadStates.Length; i++)
                 {
                     if (input.CurrentGamePadStates[i].IsConnected)
@@ -143,7 +144,7 @@ namespace Dancing
                         }
                         if (!SaveLoadComponent.IsPlayerSignedIn(tempPlayerIndex))
                         {
-                            if (input.CurrentGamePadStates[i].IsButtonDown(Buttons.A) || input.CurrentGamePadStates[i].IsButtonDown(Buttons.B) || input.CurrentGamePadStates[i].IsButtonDown(Buttons.X) || input.CurrentGamePadStates[i].IsButtonDown(Buttons.Y))
+                            if (input.IsNewButtonPress(Buttons.A, tempPlayerIndex, out tempPlayerIndex) || input.IsNewButtonPress(Buttons.B, tempPlayerIndex, out tempPlayerIndex) || input.IsNewButtonPress(Buttons.X, tempPlayerIndex, out tempPlayerIndex) || input.IsNewButtonPress(Buttons.Y, tempPlayerIndex, out tempPlayerIndex))
                             {
 
                                 Guide.ShowSignIn(4, false);
@@ -475,7 +476,7 @@ namespace Dancing
                                     }
                                 }
                             }
-                            if (!musicCue.IsPaused)
+                            if (musicCue != null && !musicCue.IsPaused)
                             {
                                 // The loss sound plays only for a clear winner below level 5. Ties
                                 // always get the capture sound.
@@ -503,7 +504,7 @@ namespace Dancing
                         {
                             countingDown = false;
                             gameStarted = true;
-                            musicCue.Resume();
+                            musicCue?.Resume();
                         }
                     }
                 }

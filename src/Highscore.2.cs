@@ -46,11 +46,22 @@ namespace Dancing
         }
 
         /// <summary>
-        /// Field order here must match the indices Decode reads.
+        /// Field order here must match the indices Decode reads. A semicolon in the gamer or the
+        /// message is written as %3B, and a percent sign as %25, so the fields split apart again.
         /// </summary>
         public string Encode()
         {
-            return string.Format("{0};{1};{2};{3};{4};{5}", When.Ticks, Gamer, Score, Message, GameMode, IsLiveAccount);
+            return string.Format("{0};{1};{2};{3};{4};{5}", When.Ticks, Escape(Gamer), Score, Escape(Message), GameMode, IsLiveAccount);
+        }
+
+        static string Escape(string text)
+        {
+            return text == null ? null : text.Replace("%", "%25").Replace(";", "%3B");
+        }
+
+        static string Unescape(string text)
+        {
+            return text.Replace("%3B", ";").Replace("%25", "%");
         }
 
         public bool Decode(string str)
@@ -64,9 +75,9 @@ namespace Dancing
                 // Fields are assigned one by one, so a parse failure returns false with the
                 // earlier fields already overwritten.
                 When = new DateTime(long.Parse(tmp[0]));
-                Gamer = tmp[1];
+                Gamer = Unescape(tmp[1]);
                 Score = long.Parse(tmp[2]);
-                Message = tmp[3];
+                Message = Unescape(tmp[3]);
                 GameMode = short.Parse(tmp[4]);
                 IsLiveAccount = Boolean.Parse(tmp[5]);
             } catch (Exception e) {

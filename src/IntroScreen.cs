@@ -266,7 +266,7 @@ namespace Dancing
         public override void Draw(GameTime gameTime)
         {
             #region Draw Background
-            this.color.A = base.TransitionAlpha;
+            this.color.A = (byte)Math.Min(base.TransitionAlpha, melrirexAlphaTime * 255f);
             // The 0.9 exponent makes the slide slightly faster at the start; the logo begins 2000
             // px right of centre and ends centred, for example pos 0.5 leaves about 1070 px.
             float pos = (float)Math.Pow(melrirexIntroTime, 0.9f);
@@ -497,8 +497,8 @@ namespace Dancing
         }
         bool beganStorageDeviceSelector = false;
         /// <summary>
-        /// Loads the old settings from the chosen device, saves them, and leaves. Any load error is
-        /// swallowed, so the save and the Complete message still run.
+        /// Loads the old settings from the chosen device, saves them, and leaves. A load error
+        /// sends the player back to the press-start prompt, with nothing saved.
         /// </summary>
         protected void TransferGuideLoad(IAsyncResult result) //Loads Sqong 1.2 save data
         {
@@ -526,7 +526,12 @@ namespace Dancing
                         }
                         device = null;
                     }
-                    catch { }
+                    catch
+                    {
+                        loading = false;
+                        selectedPlayerIndex = -1;
+                        return;
+                    }
 
                     SaveLoadComponent.Global.SaveRequest(false);
                     AudioManager.setVolumes();

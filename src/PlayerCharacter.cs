@@ -456,8 +456,9 @@ namespace Dancing
                         {
                             // The level counts as completed only if at least one move was judged
                             // and every master move was consumed. The check for at least one move
-                            // stops an empty master list from counting as a win.
-                            if (active && moveListPosition > 0 && moveListPosition == masterList.Count)// finished the level..
+                            // stops an empty master list from counting as a win. It is counted
+                            // once, so the happy face plays through.
+                            if (active && !finished && moveListPosition > 0 && moveListPosition == masterList.Count)// finished the level..
                             {
                                 changeFace(Face.happy);
                                 finished = true;

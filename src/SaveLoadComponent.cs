@@ -106,7 +106,7 @@ namespace Dancing
 
         /// <summary>
         /// Loads the volumes and highscores; with transfer set, merges in the previous version's
-        /// highscores as well.
+        /// highscores as well, and a missing previous save throws.
         /// </summary>
         public void LoadSettings(bool transfer, StorageContainer container)
         {
@@ -123,7 +123,7 @@ namespace Dancing
                 localScores.Clear();
                 globalScores.RemoveAll(score => score.IsLocal);
             }
-            if (!File.Exists(fileName))
+            if (!transfer && !File.Exists(fileName))
                 return;
 
             string[] lines = File.ReadAllLines(fileName);

@@ -36,7 +36,7 @@ namespace Dancing.Tests
             SaveLoadComponent saving = Loaded();
             Assert.True(SaveLoadComponent.newUser);
             SaveLoadComponent.musicVolume = 0.25f;
-            saving.SetNewScore(PlayerIndex.Two, 7, GameMode.NoLives, "");
+            saving.SetNewScore(PlayerIndex.Two, 7, GameMode.NoLives, "50% of;it");
             saving.Update(new GameTime());
             SaveLoadComponent.musicVolume = 1;
 
@@ -45,6 +45,7 @@ namespace Dancing.Tests
             Assert.Equal(0.25f, SaveLoadComponent.musicVolume);
             Assert.Equal("Player 2", score.Gamer);
             Assert.Equal(7, score.Score);
+            Assert.Equal("50% of;it", score.Message);
         }
 
         [Fact]
@@ -68,8 +69,6 @@ namespace Dancing.Tests
         public void TheTransferMergesThePreviousVersionsScoresOnceAndSavesThem()
         {
             NewConsole(trial: false);
-            Directory.CreateDirectory(Path.Combine(Storage, "Dancing"));
-            File.WriteAllLines(Path.Combine(Storage, "Dancing", "Highscores.sav"), new[] { Line("Old", 12, GameMode.Lives), "not a score" });
             Play(game => Transfer(game));
             File.WriteAllLines(Path.Combine(Storage, "Dancing", "Highscores.sav"), new[] { Line("Old", 12, GameMode.Lives) });
             SaveLoadComponent saving = Loaded();
@@ -84,6 +83,12 @@ namespace Dancing.Tests
             yield return Press(Buttons.A);
             yield return Until(() => Top<IntroScreen>(game) != null);
             yield return Press(Buttons.A);
+            yield return Press(Buttons.Y);
+            yield return Until(() => Guide.IsVisible);
+            yield return Press(Buttons.A);
+            yield return Until(() => Field<int>(Top<IntroScreen>(game), "selectedPlayerIndex") == -1);
+            Assert.False(Guide.IsVisible);
+            File.WriteAllLines(Path.Combine(Storage, "Dancing", "Highscores.sav"), new[] { Line("Old", 12, GameMode.Lives), "not a score" });
             yield return Press(Buttons.Y);
             yield return Until(() => Guide.IsVisible);
             yield return Press(Buttons.A);
