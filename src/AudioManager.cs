@@ -37,9 +37,9 @@ namespace Dancing
                 {
                     bank.Dispose();
                 }
-                foreach (WaveBank bank2 in this.waveBanks.Values)
+                foreach (WaveBank waveBank in this.waveBanks.Values)
                 {
-                    bank2.Dispose();
+                    waveBank.Dispose();
                 }
             }
         }
@@ -70,9 +70,9 @@ namespace Dancing
                     {
                         bank.Dispose();
                     }
-                    foreach (WaveBank bank2 in this.waveBanks.Values)
+                    foreach (WaveBank waveBank in this.waveBanks.Values)
                     {
-                        bank2.Dispose();
+                        waveBank.Dispose();
                     }
                     this.waveBanks.Clear();
                     this.soundBanks.Clear();

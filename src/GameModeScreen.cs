@@ -26,13 +26,13 @@ namespace Dancing
         {
             this.IsPopup = true;
 
-            MenuEntry newGame = new MenuEntry("With Lives");
-            newGame.Selected += WithLives;
-            MenuEntries.Add(newGame);
+            MenuEntry withLivesMenuEntry = new MenuEntry("With Lives");
+            withLivesMenuEntry.Selected += WithLives;
+            MenuEntries.Add(withLivesMenuEntry);
 
-            MenuEntry credits = new MenuEntry("Without Lives");
-            credits.Selected += WithoutLives;
-            MenuEntries.Add(credits);
+            MenuEntry withoutLivesMenuEntry = new MenuEntry("Without Lives");
+            withoutLivesMenuEntry.Selected += WithoutLives;
+            MenuEntries.Add(withoutLivesMenuEntry);
         }
 
         public override void LoadContent()

@@ -53,7 +53,7 @@ namespace Dancing
             }
             // The computer dancer also gets PlayerIndex.One, so its playerIndex cannot identify
             // its slot. Code addresses it only as Players[4].
-            Players[4] = new PlayerCharacter((PlayerIndex)0, true);
+            Players[4] = new PlayerCharacter(PlayerIndex.One, true);
             masterList = new List<Action>();
             gameStarted = false;
             currentLevel = 0;
@@ -378,7 +378,7 @@ namespace Dancing
                     Players[i].missed = false;
                 }
             }
-            Players[4] = new PlayerCharacter((PlayerIndex)0, true);
+            Players[4] = new PlayerCharacter(PlayerIndex.One, true);
             gameOver = false;
             gameStarted = false;
             currentLevel = 0;
@@ -448,7 +448,7 @@ namespace Dancing
                         // below makes the result sound play only once.
                         if (gameOver)
                         {
-                            int heighestLvl = 0;
+                            int highestLevel = 0;
                             for (int i = 0; i < 4; i++)
                             {
                                 if (Players[i].hasSelectedColor)
@@ -464,13 +464,13 @@ namespace Dancing
                                     // is cleared only when a strictly higher level appears, so a
                                     // later equal level sets it. For example, levels 4, 6, 6 give
                                     // tie true; levels 6, 4 give winner 0 with no tie.
-                                    if (Players[i].level > heighestLvl)
+                                    if (Players[i].level > highestLevel)
                                     {
-                                        heighestLvl = Players[i].level;
+                                        highestLevel = Players[i].level;
                                         tie = false;
                                         winnerIndex = i;
                                     }
-                                    else if (Players[i].level == heighestLvl)
+                                    else if (Players[i].level == highestLevel)
                                     {
                                         tie = true;
                                     }

@@ -44,7 +44,7 @@ namespace Dancing
         }
         #endregion
 
-        #region fileds
+        #region Fields
 
         IntroState State
         {

@@ -146,7 +146,7 @@ namespace Dancing
                         // ExitScreen marks the screen as exiting, so this guard keeps IntroScreen
                         // from being added again on later frames.
                         if (!IsExiting)
-                            LoadMainMenuScreen();
+                            LoadIntroScreen();
                     }
                 }
             }
@@ -331,7 +331,7 @@ namespace Dancing
         /// <summary>
         /// Moves on to the intro screen.
         /// </summary>
-        private void LoadMainMenuScreen()
+        private void LoadIntroScreen()
         {
             ScreenManager.AddScreen(new IntroScreen(), null);
             ExitScreen();

@@ -23,9 +23,9 @@ namespace Dancing
             MenuEntry startGameMenuEntry = new MenuEntry("Start Game");
             startGameMenuEntry.Selected += StartGame;
             MenuEntries.Add(startGameMenuEntry);
-            MenuEntry HighscoresMenuEntry = new MenuEntry("Highscore");
-            HighscoresMenuEntry.Selected += Highscores;
-            MenuEntries.Add(HighscoresMenuEntry);
+            MenuEntry highscoresMenuEntry = new MenuEntry("Highscore");
+            highscoresMenuEntry.Selected += Highscores;
+            MenuEntries.Add(highscoresMenuEntry);
             // Trial state is read once, when the menu is built.
             if (Guide.IsTrialMode)
             {
@@ -33,9 +33,9 @@ namespace Dancing
                 buyGameMenuEntry.Selected += BuyGame;
                 MenuEntries.Add(buyGameMenuEntry);
             }
-            MenuEntry QuitGameNuEntry = new MenuEntry("Quit to Xbox Dashboard");
-            QuitGameNuEntry.Selected += ExitGame;
-            MenuEntries.Add(QuitGameNuEntry);
+            MenuEntry quitGameMenuEntry = new MenuEntry("Quit to Xbox Dashboard");
+            quitGameMenuEntry.Selected += ExitGame;
+            MenuEntries.Add(quitGameMenuEntry);
         }
 
         protected void StartGame(object sender, PlayerIndexEventArgs e)

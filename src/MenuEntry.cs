@@ -50,8 +50,8 @@ namespace Dancing
             double totalSeconds = gameTime.TotalGameTime.TotalSeconds;
             // The pulse runs from 0 to 2 with a period of about 1.05 s. At full selectionFade this
             // gives up to 10% extra size, before zoom.
-            float num2 = ((float) Math.Sin(totalSeconds * 6.0)) + 1f;
-            float scale = (1f + ((num2 * 0.05f) * this.selectionFade)) * SaveLoadComponent.zoomLevel;
+            float pulsate = ((float) Math.Sin(totalSeconds * 6.0)) + 1f;
+            float scale = (1f + ((pulsate * 0.05f) * this.selectionFade)) * SaveLoadComponent.zoomLevel;
             ScreenManager screenManager = screen.ScreenManager;
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
             SpriteFont font = screenManager.Font;
@@ -95,14 +95,14 @@ namespace Dancing
         {
             // selectionFade changes by 4 per second, so it goes fully in or out in 0.25 s, clamped
             // to [0, 1].
-            float num = ((float) gameTime.ElapsedGameTime.TotalSeconds) * 4f;
+            float fadeSpeed = ((float) gameTime.ElapsedGameTime.TotalSeconds) * 4f;
             if (isSelected)
             {
-                this.selectionFade = Math.Min(this.selectionFade + num, 1f);
+                this.selectionFade = Math.Min(this.selectionFade + fadeSpeed, 1f);
             }
             else
             {
-                this.selectionFade = Math.Max(this.selectionFade - num, 0f);
+                this.selectionFade = Math.Max(this.selectionFade - fadeSpeed, 0f);
             }
         }
 

@@ -41,25 +41,25 @@ namespace Dancing
         public PauseMenuScreen(string title, bool hostPlayer) : base(title)
         {
             base.IsPopup = true;
-            MenuEntry item = new MenuEntry("Resume Game");
+            MenuEntry resumeGameMenuEntry = new MenuEntry("Resume Game");
             // Resume goes through the cancel path, so it closes the menu the same way B or Back
             // does.
-            item.Selected += new EventHandler<PlayerIndexEventArgs>(this.OnCancel);
-            base.MenuEntries.Add(item);
+            resumeGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.OnCancel);
+            base.MenuEntries.Add(resumeGameMenuEntry);
             if (hostPlayer)
             {
-                MenuEntry entry2 = new MenuEntry("Restart Game");
+                MenuEntry restartGameMenuEntry = new MenuEntry("Restart Game");
                 if (hostPlayer)
                 {
-                    entry2.Selected += new EventHandler<PlayerIndexEventArgs>(this.RestartGame);
+                    restartGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.RestartGame);
                 }
-                base.MenuEntries.Add(entry2);
-                MenuEntry entry3 = new MenuEntry("Quit to Main Menu");
+                base.MenuEntries.Add(restartGameMenuEntry);
+                MenuEntry quitGameMenuEntry = new MenuEntry("Quit to Main Menu");
                 if (hostPlayer)
                 {
-                    entry3.Selected += new EventHandler<PlayerIndexEventArgs>(this.ExitGame);
+                    quitGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.ExitGame);
                 }
-                base.MenuEntries.Add(entry3);
+                base.MenuEntries.Add(quitGameMenuEntry);
             }
         }
 

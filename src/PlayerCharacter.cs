@@ -677,14 +677,14 @@ namespace Dancing
                 }
 
                 // Height in pixels of the reflected part of the body and face.
-                int tempHeight2 = 205;
+                int reflectionHeight = 205;
 
                 //THEN DRAW ANY EXTRAS ON BODY
                 spriteBatch.Draw(bodyBaseTexture, tempShadowPosition + tempJumpOffset,
-                    new Rectangle(0, faceTexture[(int)faceToUse].Height - tempHeight2, bodyBaseTexture.Width, tempHeight2), tempColor, -getAnimationValue(Action.tilt), shadowCenter, tempScale, SpriteEffects.FlipVertically, 0.0f);
+                    new Rectangle(0, faceTexture[(int)faceToUse].Height - reflectionHeight, bodyBaseTexture.Width, reflectionHeight), tempColor, -getAnimationValue(Action.tilt), shadowCenter, tempScale, SpriteEffects.FlipVertically, 0.0f);
 
                 spriteBatch.Draw(faceTexture[(int)faceToUse], tempShadowPosition + tempJumpOffset,
-                    new Rectangle?(getFaceRectangle(faceToUse, tempHeight2)), new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), shadowCenter,
+                    new Rectangle?(getFaceRectangle(faceToUse, reflectionHeight)), new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), shadowCenter,
                     tempScale, SpriteEffects.FlipVertically, 0.0f);
 
                 // Reflection pass: each layer is drawn flipped vertically below the body with the
@@ -695,7 +695,7 @@ namespace Dancing
                     // Decorations taller than the body extend the reflected slice by half the
                     // extra height, so the slice ends at the same line as the body's slice.
                     spriteBatch.Draw(EyeTextures[Eye], new Vector2(tempShadowPosition.X, tempShadowPosition.Y+tempJumpOffset.Y),
-                        new Rectangle(0, EyeTextures[Eye].Height - (int)(tempHeight2 + ((EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)), EyeTextures[Eye].Width, (int)(tempHeight2 + (EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)),
+                        new Rectangle(0, EyeTextures[Eye].Height - (int)(reflectionHeight + ((EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)), EyeTextures[Eye].Width, (int)(reflectionHeight + (EyeTextures[Eye].Height - (bodyBaseTexture.Height)) * 0.5f)),
                         new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(EyeTextures[Eye].Width * 0.5f +tempHeadMod.X, EyeTextures[Eye].Height * 0.5f +tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
@@ -703,7 +703,7 @@ namespace Dancing
                 if (Head >= 0)
                 {
                     spriteBatch.Draw(HeadTextures[Head], new Vector2(tempShadowPosition.X, tempShadowPosition.Y + tempJumpOffset.Y),
-                        new Rectangle(0, HeadTextures[Head].Height - (int)(tempHeight2 + ((HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)), HeadTextures[Head].Width, (int)(tempHeight2 + (HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)),
+                        new Rectangle(0, HeadTextures[Head].Height - (int)(reflectionHeight + ((HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)), HeadTextures[Head].Width, (int)(reflectionHeight + (HeadTextures[Head].Height - (bodyBaseTexture.Height)) * 0.5f)),
                         new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(HeadTextures[Head].Width * 0.5f + tempHeadMod.X, HeadTextures[Head].Height * 0.5f +tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
@@ -711,7 +711,7 @@ namespace Dancing
                 if (Mun >= 0)
                 {
                     spriteBatch.Draw(MunTextures[Mun], new Vector2(tempShadowPosition.X, tempShadowPosition.Y + tempJumpOffset.Y),
-                        new Rectangle(0, MunTextures[Mun].Height - (int)(tempHeight2 + ((MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)), MunTextures[Mun].Width, (int)(tempHeight2 + (MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)),
+                        new Rectangle(0, MunTextures[Mun].Height - (int)(reflectionHeight + ((MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)), MunTextures[Mun].Width, (int)(reflectionHeight + (MunTextures[Mun].Height - (bodyBaseTexture.Height)) * 0.5f)),
                         new Color((byte)255, (byte)255, (byte)255, tempColor.A), -getAnimationValue(Action.tilt), 
                         new Vector2(MunTextures[Mun].Width * 0.5f + tempHeadMod.X, MunTextures[Mun].Height * 0.5f + tempHeadMod.Y), tempScale, SpriteEffects.FlipVertically, 0.0f);
                 }
@@ -727,7 +727,7 @@ namespace Dancing
                 {
                     // At transitionPosition 0 the idle buttons have alpha 50. After the game
                     // starts they go up to 100 and the glow becomes fully opaque.
-                    Color tempButtonColor = new Color((byte)255, (byte)255, (byte)255, (byte)(maxJump*(1f-transitionPosition)));
+                    Color tempButtonColor = new Color((byte)255, (byte)255, (byte)255, (byte)(50f*(1f-transitionPosition)));
                     Color tempGlowColor = tempButtonColor;
 
                     if (gameStarted == true)
@@ -852,11 +852,11 @@ namespace Dancing
             return new Rectangle(tempX * faceTileWidth, faceTileWidth - Math.Min(faceTileWidth, maxHeight), faceTileWidth, Math.Min(faceTileWidth, maxHeight));
         }
 
-        private float getAnimationValue(Action postionType)
+        private float getAnimationValue(Action positionType)
         {
             // Asking for Action.tilt matches either tilt direction, so rotation callers need not
             // know which side. Any other request only matches its own action type.
-            if (actionType == postionType || ((actionType == Action.tiltLeft || actionType == Action.tiltRight) && postionType == Action.tilt))
+            if (actionType == positionType || ((actionType == Action.tiltLeft || actionType == Action.tiltRight) && positionType == Action.tilt))
             {
                 if (actionType == Action.none)
                 {

@@ -9,7 +9,7 @@ namespace Dancing
     /// <summary>
     /// A fallback game that shows the exception text and stack trace until Back is pressed.
     /// </summary>
-    public class ExeptionManager : Game
+    public class ExceptionManager : Game
     {
         GraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
@@ -17,7 +17,7 @@ namespace Dancing
         readonly Exception exception;
         int screenHeight = 720, screenWidth = 1280;
 
-        public ExeptionManager(Exception exception)
+        public ExceptionManager(Exception exception)
         {
             graphics = new GraphicsDeviceManager(this);
             this.exception = exception;
@@ -83,7 +83,7 @@ namespace Dancing
             }
             catch (Exception e)
             {
-                using (ExeptionManager crashLog = new ExeptionManager(e))
+                using (ExceptionManager crashLog = new ExceptionManager(e))
                 {
                     crashLog.Components.Add(new GamerServicesComponent(crashLog));
                     crashLog.Run();

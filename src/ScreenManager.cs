@@ -89,7 +89,7 @@ namespace Dancing
         {
             // Subscribed at construction, so a host sign-out is handled whichever screen is
             // showing.
-            gamerSignedOutHandler = new EventHandler<SignedOutEventArgs>(localSession_GamerSignedOut);
+            gamerSignedOutHandler = new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
             SignedInGamer.SignedOut += gamerSignedOutHandler;
         }
 
@@ -397,7 +397,7 @@ namespace Dancing
         /// <summary>
         /// Event handler which signals us when the host signs out --> BACK TO TITLE
         /// </summary>
-        private void localSession_GamerSignedOut(object sender, SignedOutEventArgs e)
+        private void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {
 
             

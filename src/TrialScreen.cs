@@ -83,25 +83,25 @@ namespace Dancing
                         }
                         else if (!Gamer.SignedInGamers[playingIndex].IsSignedInToLive)
                         {
-                            MessageBoxScreen screen = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
-                            base.ScreenManager.AddScreen(screen, playingIndex);
+                            MessageBoxScreen messageBox = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
+                            base.ScreenManager.AddScreen(messageBox, playingIndex);
                         }
                         else
                         {
-                            MessageBoxScreen screen2 = new MessageBoxScreen("Your profile does not\n allow online purchases");
-                            base.ScreenManager.AddScreen(screen2, playingIndex);
+                            MessageBoxScreen messageBox = new MessageBoxScreen("Your profile does not\n allow online purchases");
+                            base.ScreenManager.AddScreen(messageBox, playingIndex);
                         }
                     }
                     catch
                     {
-                        MessageBoxScreen screen3 = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
-                        base.ScreenManager.AddScreen(screen3, playingIndex);
+                        MessageBoxScreen messageBox = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
+                        base.ScreenManager.AddScreen(messageBox, playingIndex);
                     }
                 }
                 else
                 {
-                    MessageBoxScreen screen4 = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
-                    base.ScreenManager.AddScreen(screen4, playingIndex);
+                    MessageBoxScreen messageBox = new MessageBoxScreen("You need to be signed in\n to Xbox LIVE to continue.");
+                    base.ScreenManager.AddScreen(messageBox, playingIndex);
                 }
             }
             else if (input.IsMenuCancel(null, out playingIndex))
