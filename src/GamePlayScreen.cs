@@ -595,9 +595,9 @@ namespace Dancing
                     Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0);
                 }
             }
-            Vector2 exitPos = new Vector2((float)SaveLoadComponent.screenResolution.X * 0.45f, (float)SaveLoadComponent.screenResolution.Y - (150 * SaveLoadComponent.zoomLevel));
+            Vector2 exitPos = new Vector2(SaveLoadComponent.screenResolution.X * 0.45f, SaveLoadComponent.screenResolution.Y - (150 * SaveLoadComponent.zoomLevel));
             ScreenManager.SpriteBatch.Draw(Btn_ExitTexture, exitPos,
-                null, Color.White, 0, new Vector2((float)Btn_ExitTexture.Width, (float)Btn_ExitTexture.Height) * 0.5f,
+                null, Color.White, 0, new Vector2(Btn_ExitTexture.Width, Btn_ExitTexture.Height) * 0.5f,
                SaveLoadComponent.zoomLevel, SpriteEffects.None, 0);
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, "Menu", exitPos + new Vector2(-(150 * SaveLoadComponent.zoomLevel), -(33 * SaveLoadComponent.zoomLevel)), menuColor, 0,
                                     Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0);
@@ -630,13 +630,13 @@ namespace Dancing
                 }
             }
 
-            Vector2 startPos = new Vector2((float)SaveLoadComponent.screenResolution.X * 0.55f, (float)SaveLoadComponent.screenResolution.Y - (150 * SaveLoadComponent.zoomLevel));
+            Vector2 startPos = new Vector2(SaveLoadComponent.screenResolution.X * 0.55f, SaveLoadComponent.screenResolution.Y - (150 * SaveLoadComponent.zoomLevel));
             ScreenManager.SpriteBatch.Draw(Btn_StartTexture, startPos,
-                null, startTextColor, 0, new Vector2((float)Btn_StartTexture.Width, (float)Btn_StartTexture.Height) * 0.5f,
+                null, startTextColor, 0, new Vector2(Btn_StartTexture.Width, Btn_StartTexture.Height) * 0.5f,
                 SaveLoadComponent.zoomLevel, SpriteEffects.None, 0);
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, "Start", startPos + new Vector2(40 * SaveLoadComponent.zoomLevel, -(33 * SaveLoadComponent.zoomLevel)), startTextColor, 0,
                                     Vector2.Zero, SaveLoadComponent.zoomLevel, SpriteEffects.None, 0);
-            Vector2 stringPos = new Vector2((float)SaveLoadComponent.screenResolution.X * 0.5f, (float)SaveLoadComponent.screenResolution.Y - 183 * SaveLoadComponent.zoomLevel);
+            Vector2 stringPos = new Vector2(SaveLoadComponent.screenResolution.X * 0.5f, SaveLoadComponent.screenResolution.Y - 183 * SaveLoadComponent.zoomLevel);
 
             // The round counter is centred using its measured width.
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, currentLevel.ToString(),

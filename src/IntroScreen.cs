@@ -149,7 +149,7 @@ namespace Dancing
                             }
                             // The help alpha rises at 1 per second, so the A and Y hints fade in
                             // over about 1 s once the stamp has finished.
-                            helperAlpha = (float)Math.Min(helperAlpha + (float)gameTime.ElapsedGameTime.TotalSeconds * 1f, 1.0f);
+                            helperAlpha = Math.Min(helperAlpha + (float)gameTime.ElapsedGameTime.TotalSeconds * 1f, 1.0f);
                         }
                     }
                 }
@@ -204,7 +204,7 @@ namespace Dancing
             input.IsNewButtonPress(Buttons.Start, null, out player) ||
                 input.IsNewKeyPress(Keys.Enter, null, out player))
                 {
-                    if ((int)selectedPlayerIndex < 0)
+                    if (selectedPlayerIndex < 0)
                     {
                         AudioManager.PlayCue(SoundType.SFX, "freeze_plock2");
                         // A player who is not signed in or whose pad is not connected gets the
@@ -306,8 +306,8 @@ namespace Dancing
 
                 // Each line is opaque only near credPosition and fades out over 20 px away from it
                 // (0.05 per px), and never shows brighter than the logo fade.
-                float nextAlpha = (float)Math.Min(melrirexAlphaTime, 1f - MathHelper.Clamp(Math.Abs(credPosition.Y - nextDevPosition.Y) * 0.05f, 0f, 1f));
-                float prevAlpha = (float)Math.Min(melrirexAlphaTime, 1f - MathHelper.Clamp(Math.Abs(prevDevPosition.Y - credPosition.Y) * 0.05f, 0f, 1f));
+                float nextAlpha = Math.Min(melrirexAlphaTime, 1f - MathHelper.Clamp(Math.Abs(credPosition.Y - nextDevPosition.Y) * 0.05f, 0f, 1f));
+                float prevAlpha = Math.Min(melrirexAlphaTime, 1f - MathHelper.Clamp(Math.Abs(prevDevPosition.Y - credPosition.Y) * 0.05f, 0f, 1f));
 
                 nextDevColor.A = (byte)(nextAlpha * 255);
                 prevDevColor.A = (byte)(prevAlpha * 255);

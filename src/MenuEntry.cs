@@ -57,16 +57,16 @@ namespace Dancing
             SpriteFont font = screenManager.Font;
             // The origin is the text's horizontal centre and half a line height, so position marks
             // the text's centre.
-            Vector2 origin = new Vector2(font.MeasureString(this.text).X * 0.5f, (float) (font.LineSpacing / 2));
+            Vector2 origin = new Vector2(font.MeasureString(this.text).X * 0.5f, font.LineSpacing / 2);
             spriteBatch.DrawString(font, this.text, position, color, 0f, origin, scale, SpriteEffects.None, 0f);
             if (isSelected)
             {
                 position.X += 300f * SaveLoadComponent.zoomLevel;
                 // Flowers sit 300 × zoom to the right and then the left of the text. The text
                 // scale is passed as the rotation argument.
-                spriteBatch.Draw(flowerTexture, position, null, Color.White, scale, new Vector2((float) flowerTexture.Width, (float) flowerTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * 0.3f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(flowerTexture, position, null, Color.White, scale, new Vector2(flowerTexture.Width, flowerTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * 0.3f, SpriteEffects.None, 0f);
                 position.X -= 600f * SaveLoadComponent.zoomLevel;
-                spriteBatch.Draw(flowerTexture, position, null, Color.White, scale, new Vector2((float) flowerTexture.Width, (float) flowerTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * 0.3f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(flowerTexture, position, null, Color.White, scale, new Vector2(flowerTexture.Width, flowerTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * 0.3f, SpriteEffects.None, 0f);
                 position.X += 300f * SaveLoadComponent.zoomLevel;
             }
         }

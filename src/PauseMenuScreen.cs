@@ -49,16 +49,10 @@ namespace Dancing
             if (hostPlayer)
             {
                 MenuEntry restartGameMenuEntry = new MenuEntry("Restart Game");
-                if (hostPlayer)
-                {
-                    restartGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.RestartGame);
-                }
+                restartGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.RestartGame);
                 base.MenuEntries.Add(restartGameMenuEntry);
                 MenuEntry quitGameMenuEntry = new MenuEntry("Quit to Main Menu");
-                if (hostPlayer)
-                {
-                    quitGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.ExitGame);
-                }
+                quitGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(this.ExitGame);
                 base.MenuEntries.Add(quitGameMenuEntry);
             }
         }

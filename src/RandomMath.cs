@@ -29,8 +29,8 @@ namespace Dancing
 
         public static Vector2 RandomDirection()
         {
-            float f = RandomBetween(0f, 6.2831855f);
-            return new Vector2((float) Math.Cos((double) f), (float) Math.Sin((double) f));
+            float f = RandomBetween(0f, MathHelper.TwoPi);
+            return new Vector2((float) Math.Cos(f), (float) Math.Sin(f));
         }
 
         public static Vector2 RandomDirection(float minimumAngle, float maximumAngle)
@@ -38,8 +38,8 @@ namespace Dancing
             float x = RandomBetween(MathHelper.ToRadians(minimumAngle), MathHelper.ToRadians(maximumAngle));
             // Shifting by a quarter turn makes 0° point to (0, -1), which is up when y grows
             // downward. 90° gives (1, 0).
-            x -= 1.5707964f;
-            return new Vector2((float) Math.Cos((double) x), (float) Math.Sin((double) x));
+            x -= MathHelper.PiOver2;
+            return new Vector2((float) Math.Cos(x), (float) Math.Sin(x));
         }
     }
 }

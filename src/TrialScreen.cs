@@ -57,7 +57,7 @@ namespace Dancing
             // The texture is centred on screen. Scale stays at full zoom for the first half of a
             // transition, then shrinks linearly: position 0.75 gives 0.75 × zoom, and position 1
             // gives 0.5 × zoom.
-            base.ScreenManager.SpriteBatch.Draw(this.trialTexture, new Vector2((float) SaveLoadComponent.screenResolution.X, (float) SaveLoadComponent.screenResolution.Y) * 0.5f, null, Color.White, 0f, new Vector2((float) this.trialTexture.Width, (float) this.trialTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * (1f - Math.Max(base.TransitionPosition - 0.5f, 0f)), SpriteEffects.None, 0f);
+            base.ScreenManager.SpriteBatch.Draw(this.trialTexture, new Vector2(SaveLoadComponent.screenResolution.X, SaveLoadComponent.screenResolution.Y) * 0.5f, null, Color.White, 0f, new Vector2(this.trialTexture.Width, this.trialTexture.Height) * 0.5f, SaveLoadComponent.zoomLevel * (1f - Math.Max(base.TransitionPosition - 0.5f, 0f)), SpriteEffects.None, 0f);
             base.ScreenManager.SpriteBatch.End();
         }
 
